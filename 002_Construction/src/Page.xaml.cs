@@ -9,6 +9,8 @@ using Construction.Visuals;
 using Construction.Visuals.UI;
 using Construction.Visuals.Keyboard;
 using Construction.Levels;
+using Construction.Objects;
+using Key = System.Windows.Input.Key;
 using System.Windows.Browser;
 using _3XH;
 

@@ -10,7 +10,7 @@ namespace Construction
     {
         public static void SaveData(string data, string fileName)
         {
-            using (IsolatedStorageFile storage = IsolatedStorageFile.GetUserStoreForApplication())
+            using (IsolatedStorageFile storage = IsolatedStorageFile.GetUserStoreForAssembly())
             {
                 // FileMode.Create replaces any earlier file, so each save overwrites the whole
                 // contents.
@@ -27,7 +27,7 @@ namespace Construction
         public static string LoadData(string fileName)
         {
             string data = string.Empty;
-            using (IsolatedStorageFile storage = IsolatedStorageFile.GetUserStoreForApplication())
+            using (IsolatedStorageFile storage = IsolatedStorageFile.GetUserStoreForAssembly())
             {
                 // FileMode.Open throws when the file is missing; callers must catch that.
                 using (IsolatedStorageFileStream stream = new IsolatedStorageFileStream(fileName, FileMode.Open, storage))

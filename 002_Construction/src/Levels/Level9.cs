@@ -1,18 +1,13 @@
 using System;
 using System.Collections.Generic;
 using Construction.Objects;
-using _MIVATIX;
-using Construction.Weapons;
 
 using FarseerGames.FarseerPhysics.Factories;
 using System.Windows;
 using FarseerGames.FarseerPhysics.Controllers;
 using FarseerGames.FarseerPhysics.Mathematics;
 using FarseerGames.FarseerPhysics;
-using Construction.Visuals.Instruction;
 using Construction;
-using Construction.Placables;
-using Construction.Visuals.Line.Model;
 using FarseerGames.FarseerPhysics.Dynamics;
 
 namespace Construction.Levels

@@ -1,13 +1,11 @@
 using System.Windows;
 using System.Windows.Controls;
-using _MIVATIX;
 
 using FarseerGames.FarseerPhysics.Controllers;
 using FarseerGames.FarseerPhysics.Dynamics;
 using FarseerGames.FarseerPhysics.Factories;
 using FarseerGames.FarseerPhysics.Mathematics;
 using Construction.Visuals.Keyboard;
-using Construction.Visuals.Instruction;
 namespace Construction.Visuals.Keyboard
 {
     public partial class BulldozerKeys : UserControl

@@ -12,14 +12,10 @@ namespace Construction.Visuals.UI
 
             for (int i = 0; i < MaxLevels; i++)
             {
-                // The grid seems to begin with one row in XAML, so only nine more are added; row i
-                // + 1 for the tenth level then lands on the last added row.
-                if (i < 9)
-                {
-                    RowDefinition r = new RowDefinition();
-                    r.Height = new GridLength(20, GridUnitType.Pixel);
-                    pnlLevels.RowDefinitions.Add(r);
-                }
+                // The grid begins with one header row in XAML, so each level adds its own row.
+                RowDefinition r = new RowDefinition();
+                r.Height = new GridLength(20, GridUnitType.Pixel);
+                pnlLevels.RowDefinitions.Add(r);
 
                 LevelName n = new LevelName();
                 n.Text = "Level " + (i + 1);
@@ -58,7 +54,7 @@ namespace Construction.Visuals.UI
         /// unbeaten level is disabled. Searches all children for each row, so the cost is levels
         /// times children.
         /// </summary>
-        public void DisplayBestTimes(_MIVATIX.GameEngine engine)
+        public void DisplayBestTimes(GameEngine engine)
         {
             System.Boolean firstLevelUnbeaten = true;
             for (int i = 1; i <= Splash.MaxLevels; i++)
