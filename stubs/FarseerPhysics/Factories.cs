@@ -148,8 +148,8 @@ namespace FarseerGames.FarseerPhysics.Factories
     }
 
     /// <summary>
-    /// Makes chains: rectangular links, width long and height tall, one every width units along
-    /// the line, each joined to the next by a linear spring of SpringConstant and DampingConstant.
+    /// Makes chains: rectangular links, width long and height tall, one every width units from
+    /// start to end, each joined to the next by a linear spring of SpringConstant and DampingConstant.
     /// </summary>
     public class ComplexFactory
     {
@@ -191,7 +191,8 @@ namespace FarseerGames.FarseerPhysics.Factories
         void AddLinks(Path path, Vector2 start, Vector2 end, float width, float height, float mass, int collisionGroup)
         {
             float length = Vector2.Distance(start, end);
-            int count = (int)Math.Round(length / width, 3);
+            // As many links as it takes to reach the end: 360 units of 20-unit links make 18.
+            int count = (int)Math.Ceiling(length / width - 0.001f);
             if (count == 0) return;
             Vector2 step = (end - start) / length * width;
             for (int i = 0; i < count; i++)

@@ -9,7 +9,6 @@ using System.Windows.Media.Animation;
 
 using Microsoft.Surface.Presentation;
 using Microsoft.Surface.Presentation.Controls;
-using Microsoft.Surface.Presentation.Input;
 
 using FarseerGames.FarseerPhysics;
 using FarseerGames.FarseerPhysics.Dynamics;
@@ -20,12 +19,7 @@ using FarseerGames.FarseerPhysics.Mathematics;
 using FarseerGames.FarseerPhysics.Collisions;
 
 using FarseerPhysics.Utilities;
-using FarseerPhysics.Utilities.Controllers;
-using FarseerPhysics.Utilities.Detectors;
-using FarseerPhysics.Utilities.Filters;
 using FarseerPhysics.Utilities.RenderSystem;
-using FarseerPhysics.Utilities.FluidSystem;
-using FarseerPhysics.Utilities.SplitNMerge;
 using FarseerPhysics.Utilities.ElementPickers;
 
 using System.Windows.Threading;
@@ -1648,8 +1642,8 @@ namespace DNAProto1 {
                     }
 
                     // An empty window means every link is left of 438. After the final triplet,
-                    // with CopyIndex at -1, this adds the last node and lifts the polypeptide
-                    // chain.
+                    // with CopyIndex at -1, this adds the last node, lifts the polypeptide chain
+                    // and finishes the replication, which releases the chain.
                     if (!stillMoving)
                     {
                         _moveStrandTimer.Stop();
@@ -1659,6 +1653,7 @@ namespace DNAProto1 {
                             AddNewNodeToPolypeptideChain();
                             
                             NudgePolyChain();
+                            this.Mode = Modes.FinishedReplication;
                         }
                       
                       

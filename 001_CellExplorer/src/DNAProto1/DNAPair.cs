@@ -27,7 +27,7 @@ namespace DNAProto1
         /// <summary>
         /// The different types of DNA bases relevant to our investigation
         /// </summary>
-        public enum DNABaseType { T, G, A, C, U };
+        public enum DNABaseType { T, G, A, C, U, None };
 
         /// <summary>
         /// Kept so Break can take every joint out of the simulator.
