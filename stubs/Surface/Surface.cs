@@ -1,7 +1,8 @@
 // Stand-in for the Microsoft Surface SDK 1.0, the platform of a touch table: only the members that
 // 001_CellExplorer calls. With no table here, the mouse stands in for one contact: pressing,
 // moving and releasing the left button over a SurfaceWindow raise contact down, changed and up.
-// A ScatterViewItem is dragged with the mouse and resized with its wheel, as a pinch would.
+// A ScatterViewItem is dragged with the mouse, resized with its wheel as a pinch would, and
+// turned with the wheel while Ctrl is held.
 using System;
 using System.Collections.ObjectModel;
 using System.Windows;
@@ -261,13 +262,23 @@ namespace Microsoft.Surface.Presentation.Controls
             if (IsMouseCaptured) ReleaseMouseCapture();
         }
 
-        /// <summary>The wheel resizes the item about its Center, as a pinch would.</summary>
+        /// <summary>
+        /// The wheel resizes the item about its Center, as a pinch would; with Ctrl held it turns
+        /// the item, as two fingers turning would.
+        /// </summary>
         protected override void OnMouseWheel(MouseWheelEventArgs e)
         {
             base.OnMouseWheel(e);
-            double scale = e.Delta > 0 ? 1.1 : 1 / 1.1;
-            Width = ActualWidth * scale;
-            Height = ActualHeight * scale;
+            if ((Keyboard.Modifiers & ModifierKeys.Control) != 0)
+            {
+                Orientation += e.Delta > 0 ? 15 : -15;
+            }
+            else
+            {
+                double scale = e.Delta > 0 ? 1.1 : 1 / 1.1;
+                Width = ActualWidth * scale;
+                Height = ActualHeight * scale;
+            }
             e.Handled = true;
             OnManipulated();
         }
