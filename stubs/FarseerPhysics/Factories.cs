@@ -89,42 +89,40 @@ namespace FarseerGames.FarseerPhysics.Factories
     {
         public static readonly JointFactory Instance = new JointFactory();
 
-        T Add<T>(PhysicsSimulator physicsSimulator, T joint, Body body1, Body body2) where T : Joint
+        T Add<T>(PhysicsSimulator physicsSimulator, T joint) where T : Joint
         {
-            joint.Body1 = body1;
-            joint.Body2 = body2;
             physicsSimulator.Add(joint);
             return joint;
         }
 
         public RevoluteJoint CreateRevoluteJoint(PhysicsSimulator physicsSimulator, Body body1, Body body2, Vector2 initialAnchorPosition)
         {
-            return Add(physicsSimulator, new RevoluteJoint { Anchor = initialAnchorPosition }, body1, body2);
+            return Add(physicsSimulator, new RevoluteJoint());
         }
 
         public AngleLimitJoint CreateAngleLimitJoint(PhysicsSimulator physicsSimulator, Body body1, Body body2, float min, float max)
         {
-            return Add(physicsSimulator, new AngleLimitJoint(), body1, body2);
+            return Add(physicsSimulator, new AngleLimitJoint());
         }
 
         public FixedAngleJoint CreateFixedAngleJoint(PhysicsSimulator physicsSimulator, Body body)
         {
-            return Add(physicsSimulator, new FixedAngleJoint(), body, null);
+            return Add(physicsSimulator, new FixedAngleJoint());
         }
 
         public AngleJoint CreateAngleJoint(PhysicsSimulator physicsSimulator, Body body1, Body body2)
         {
-            return Add(physicsSimulator, new AngleJoint(), body1, body2);
+            return Add(physicsSimulator, new AngleJoint());
         }
 
         public PinJoint CreatePinJoint(PhysicsSimulator physicsSimulator, Body body1, Vector2 anchor1, Body body2, Vector2 anchor2)
         {
-            return Add(physicsSimulator, new PinJoint(), body1, body2);
+            return Add(physicsSimulator, new PinJoint());
         }
 
         public SliderJoint CreateSliderJoint(PhysicsSimulator physicsSimulator, Body body1, Vector2 anchor1, Body body2, Vector2 anchor2, float min, float max)
         {
-            return Add(physicsSimulator, new SliderJoint(), body1, body2);
+            return Add(physicsSimulator, new SliderJoint());
         }
     }
 

@@ -216,14 +216,10 @@ namespace FarseerGames.FarseerPhysics.Dynamics
 namespace FarseerGames.FarseerPhysics.Dynamics.Joints
 {
     /// <summary>Joints are kept by the simulator but do not act in the stand-in.</summary>
-    public abstract class Joint
-    {
-        public Body Body1 { get; internal set; }
-        public Body Body2 { get; internal set; }
-    }
+    public abstract class Joint { }
 
     public class JointList : List<Joint> { }
-    public class RevoluteJoint : Joint { public Vector2 Anchor { get; internal set; } }
+    public class RevoluteJoint : Joint { }
     public class AngleJoint : Joint { }
     public class FixedAngleJoint : Joint { }
     public class PinJoint : Joint { }
