@@ -196,7 +196,7 @@ namespace FarseerPhysics.Utilities.ElementPickers
     {
         readonly PhysicsSimulator physics;
         readonly Canvas canvas;
-        readonly Dictionary<Contact, ContactSpring> springs = new Dictionary<Contact, ContactSpring>();
+        readonly Dictionary<Microsoft.Surface.Presentation.Contact, ContactSpring> springs = new Dictionary<Microsoft.Surface.Presentation.Contact, ContactSpring>();
 
         public ContactPicker(PhysicsSimulator physics, Canvas canvas, bool enabled)
         {
@@ -230,7 +230,7 @@ namespace FarseerPhysics.Utilities.ElementPickers
             Vector2 point = PointOf(e);
             Geom picked = null;
             foreach (Geom geom in physics.GeomList)
-                if (Contains(geom.WorldVertices, point)) picked = geom;
+                if (geom.Contains(point)) picked = geom;
             if (picked == null) return;
 
             GeomEventArgs args = new GeomEventArgs(picked);
@@ -254,19 +254,6 @@ namespace FarseerPhysics.Utilities.ElementPickers
             if (!springs.TryGetValue(e.Contact, out spring)) return;
             physics.Remove(spring);
             springs.Remove(e.Contact);
-        }
-
-        /// <summary>Whether the point lies inside the outline, by counting the edges a ray from it crosses.</summary>
-        static bool Contains(Vertices outline, Vector2 p)
-        {
-            bool inside = false;
-            for (int i = 0, j = outline.Count - 1; i < outline.Count; j = i++)
-            {
-                Vector2 a = outline[i], b = outline[j];
-                if ((a.Y > p.Y) != (b.Y > p.Y) && p.X < (b.X - a.X) * (p.Y - a.Y) / (b.Y - a.Y) + a.X)
-                    inside = !inside;
-            }
-            return inside;
         }
 
         /// <summary>Pulls the point of the body where the contact landed toward the contact.</summary>

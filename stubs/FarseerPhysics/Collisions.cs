@@ -1,5 +1,6 @@
 // Stand-in for Farseer Physics 2.x (not served by any registry): geoms, their outlines and
-// collision categories. Overlaps are reported, never resolved: see Physics.cs.
+// collision categories, the points where two outlines overlap, and the impulses that push
+// them apart: see Physics.cs.
 using System;
 using System.Collections.Generic;
 using FarseerGames.FarseerPhysics.Dynamics;
@@ -38,11 +39,83 @@ namespace FarseerGames.FarseerPhysics.Collisions
         }
     }
 
-    /// <summary>The contacts of an overlap; the stand-in reports overlaps without contact points.</summary>
-    public class ContactList : List<Vector2> { }
+    /// <summary>
+    /// A vertex of one outline that lies inside the other: the outward normal of the other's
+    /// nearest edge, turned to point from the pair's first geom to its second, and the depth.
+    /// </summary>
+    public class Contact
+    {
+        internal Vector2 Position, Normal;
+        internal float Depth, NormalImpulse, TangentImpulse, Bounce;
+    }
 
-    /// <summary>Called on each geom of an overlapping pair; the return value is not used.</summary>
+    /// <summary>The contacts of two geoms that overlap.</summary>
+    public class ContactList : List<Contact> { }
+
+    /// <summary>Called on each geom of a pair in contact; if either returns false, the pair is not pushed apart.</summary>
     public delegate bool CollisionEventHandler(Geom geom1, Geom geom2, ContactList contactList);
+
+    /// <summary>Two geoms in contact, and the impulses that keep them apart within one step.</summary>
+    internal class Arbiter
+    {
+        readonly Body body1, body2;
+        readonly ContactList contacts;
+        readonly float friction;
+
+        internal Arbiter(Geom geom1, Geom geom2, ContactList contacts)
+        {
+            body1 = geom1.Body;
+            body2 = geom2.Body;
+            this.contacts = contacts;
+            friction = (float)Math.Sqrt(geom1.FrictionCoefficient * geom2.FrictionCoefficient);
+            float restitution = Math.Max(geom1.RestitutionCoefficient, geom2.RestitutionCoefficient);
+            foreach (Contact contact in contacts)
+            {
+                float closing = Row(contact, contact.Normal).Velocity;
+                contact.Bounce = closing < 0 ? -restitution * closing : 0;
+            }
+        }
+
+        Row Row(Contact contact, Vector2 direction)
+        {
+            return new Row(body1, body2, direction, contact.Position - body1.Position, contact.Position - body2.Position);
+        }
+
+        /// <summary>
+        /// One pass over the contacts: an impulse along the normal stops the bodies closing, or
+        /// parts them as fast as they met times the restitution; one across it resists sliding,
+        /// up to the friction times the normal impulse.
+        /// </summary>
+        internal void Solve()
+        {
+            foreach (Contact contact in contacts)
+            {
+                Row normal = Row(contact, contact.Normal);
+                float impulse = Math.Max((contact.Bounce - normal.Velocity) * normal.Mass, -contact.NormalImpulse);
+                contact.NormalImpulse += impulse;
+                normal.Apply(impulse, false);
+
+                Row tangent = Row(contact, new Vector2(-contact.Normal.Y, contact.Normal.X));
+                float limit = friction * contact.NormalImpulse;
+                impulse = Math.Max(-limit, Math.Min(limit, contact.TangentImpulse - tangent.Velocity * tangent.Mass)) - contact.TangentImpulse;
+                contact.TangentImpulse += impulse;
+                tangent.Apply(impulse, false);
+            }
+        }
+
+        /// <summary>Moves the bodies apart along the deepest contact's normal by the depth beyond the allowed, shared by inverse mass.</summary>
+        internal void Separate(float allowedPenetration)
+        {
+            Contact deepest = contacts[0];
+            foreach (Contact contact in contacts)
+                if (contact.Depth > deepest.Depth) deepest = contact;
+            float inverseMass = body1.InverseMass + body2.InverseMass;
+            if (deepest.Depth <= allowedPenetration || inverseMass == 0) return;
+            Vector2 push = deepest.Normal * ((deepest.Depth - allowedPenetration) / inverseMass);
+            body1.Move(-push, 0, true);
+            body2.Move(push, 0, true);
+        }
+    }
 
     public class GeomList : List<Geom> { }
 
@@ -98,6 +171,61 @@ namespace FarseerGames.FarseerPhysics.Collisions
         internal bool Overlaps(Geom other)
         {
             return minX < other.maxX && other.minX < maxX && minY < other.maxY && other.minY < maxY;
+        }
+
+        /// <summary>Whether the world point lies inside the outline: a ray from it crosses the edges an odd number of times, so concave outlines count too.</summary>
+        public bool Contains(Vector2 point)
+        {
+            return Contains(WorldVertices, point);
+        }
+
+        static bool Contains(Vertices outline, Vector2 p)
+        {
+            bool inside = false;
+            for (int i = 0, j = outline.Count - 1; i < outline.Count; j = i++)
+            {
+                Vector2 a = outline[i], b = outline[j];
+                if ((a.Y > p.Y) != (b.Y > p.Y) && p.X < (b.X - a.X) * (p.Y - a.Y) / (b.Y - a.Y) + a.X)
+                    inside = !inside;
+            }
+            return inside;
+        }
+
+        /// <summary>Each vertex of either outline that lies inside the other, with normals that point from this geom to the other.</summary>
+        internal ContactList Collide(Geom other)
+        {
+            ContactList contacts = new ContactList();
+            Vertices mine = WorldVertices, theirs = other.WorldVertices;
+            AddContacts(contacts, mine, theirs, -1);
+            AddContacts(contacts, theirs, mine, 1);
+            return contacts;
+        }
+
+        /// <summary>Adds the points that lie inside the outline, each with the outward normal of the nearest edge times sign.</summary>
+        static void AddContacts(ContactList contacts, Vertices points, Vertices outline, float sign)
+        {
+            // The winding, from the signed area, tells which side of each edge is outside.
+            float area = 0;
+            for (int i = 0; i < outline.Count; i++)
+                area += Calculator.Cross(outline[i], outline[(i + 1) % outline.Count]);
+            sign *= Math.Sign(area);
+            foreach (Vector2 p in points)
+            {
+                if (!Contains(outline, p)) continue;
+                Contact contact = new Contact { Position = p, Depth = float.MaxValue };
+                for (int i = 0; i < outline.Count; i++)
+                {
+                    Vector2 a = outline[i], edge = outline[(i + 1) % outline.Count] - a;
+                    float length = edge.Length();
+                    if (length == 0) continue;
+                    float along = Math.Max(0, Math.Min(length, Vector2.Dot(p - a, edge) / length));
+                    float depth = Vector2.Distance(p, a + edge * (along / length));
+                    if (depth >= contact.Depth) continue;
+                    contact.Depth = depth;
+                    contact.Normal = new Vector2(edge.Y, -edge.X) * (sign / length);
+                }
+                contacts.Add(contact);
+            }
         }
     }
 }

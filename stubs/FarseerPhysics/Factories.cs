@@ -76,7 +76,7 @@ namespace FarseerGames.FarseerPhysics.Factories
             return CreatePolygonGeom(physicsSimulator, body, vertices, collisionGridSize);
         }
 
-        /// <summary>The grid size tuned Farseer's narrow phase; the stand-in has none.</summary>
+        /// <summary>The grid size tuned Farseer's narrow phase; the stand-in tests each vertex against the outline and ignores it.</summary>
         public Geom CreatePolygonGeom(PhysicsSimulator physicsSimulator, Body body, Vertices vertices, float collisionGridSize)
         {
             Geom geom = new Geom(body, new Vertices(vertices));
@@ -95,34 +95,39 @@ namespace FarseerGames.FarseerPhysics.Factories
             return joint;
         }
 
+        /// <summary>The anchor is a world point; each body keeps its own point there.</summary>
         public RevoluteJoint CreateRevoluteJoint(PhysicsSimulator physicsSimulator, Body body1, Body body2, Vector2 initialAnchorPosition)
         {
-            return Add(physicsSimulator, new RevoluteJoint());
+            return Add(physicsSimulator, new RevoluteJoint(body1, body2, initialAnchorPosition));
         }
 
         public AngleLimitJoint CreateAngleLimitJoint(PhysicsSimulator physicsSimulator, Body body1, Body body2, float min, float max)
         {
-            return Add(physicsSimulator, new AngleLimitJoint());
+            return Add(physicsSimulator, new AngleLimitJoint(body1, body2, min, max));
         }
 
         public FixedAngleJoint CreateFixedAngleJoint(PhysicsSimulator physicsSimulator, Body body)
         {
-            return Add(physicsSimulator, new FixedAngleJoint());
+            return Add(physicsSimulator, new FixedAngleJoint(body));
         }
 
+        /// <summary>Keeps the angle between the bodies as it is now.</summary>
         public AngleJoint CreateAngleJoint(PhysicsSimulator physicsSimulator, Body body1, Body body2)
         {
-            return Add(physicsSimulator, new AngleJoint());
+            float angle = body2.Rotation - body1.Rotation;
+            return Add(physicsSimulator, new AngleJoint(body1, body2, angle, angle));
         }
 
+        /// <summary>The anchors are in each body's own frame; their distance is kept as it is now.</summary>
         public PinJoint CreatePinJoint(PhysicsSimulator physicsSimulator, Body body1, Vector2 anchor1, Body body2, Vector2 anchor2)
         {
-            return Add(physicsSimulator, new PinJoint());
+            float distance = Vector2.Distance(body1.GetWorldPosition(anchor1), body2.GetWorldPosition(anchor2));
+            return Add(physicsSimulator, new PinJoint(body1, anchor1, body2, anchor2, distance, distance));
         }
 
         public SliderJoint CreateSliderJoint(PhysicsSimulator physicsSimulator, Body body1, Vector2 anchor1, Body body2, Vector2 anchor2, float min, float max)
         {
-            return Add(physicsSimulator, new SliderJoint());
+            return Add(physicsSimulator, new SliderJoint(body1, anchor1, body2, anchor2, min, max));
         }
     }
 
@@ -147,7 +152,8 @@ namespace FarseerGames.FarseerPhysics.Factories
 
     /// <summary>
     /// Makes chains: rectangular links, width long and height tall, one every width units from
-    /// start to end, each joined to the next by a linear spring of SpringConstant and DampingConstant.
+    /// start to end. Each is joined to the next by a linear spring of SpringConstant and
+    /// DampingConstant and, as a DoubleChain, by a revolute joint at each end of the edge they share.
     /// </summary>
     public class ComplexFactory
     {
@@ -168,7 +174,7 @@ namespace FarseerGames.FarseerPhysics.Factories
         {
             Path path = new Path();
             AddLinks(path, start, end, width, height, mass, collisionGroup);
-            JoinLinks(path, false);
+            JoinLinks(path, height, false);
             if (pinStart && path.Bodies.Count > 0) path.Bodies[0].IsStatic = true;
             if (pinEnd && path.Bodies.Count > 0) path.Bodies[path.Bodies.Count - 1].IsStatic = true;
             return path;
@@ -181,7 +187,7 @@ namespace FarseerGames.FarseerPhysics.Factories
             int edges = endless ? points.Count : points.Count - 1;
             for (int i = 0; i < edges; i++)
                 AddLinks(path, points[i], points[(i + 1) % points.Count], width, height, mass, collisionGroup);
-            JoinLinks(path, endless);
+            JoinLinks(path, height, endless);
             AddToSimulator(physicsSimulator, path);
             return path;
         }
@@ -204,17 +210,25 @@ namespace FarseerGames.FarseerPhysics.Factories
             }
         }
 
-        void JoinLinks(Path path, bool closed)
+        void JoinLinks(Path path, float height, bool closed)
         {
             int links = closed ? path.Bodies.Count : path.Bodies.Count - 1;
             for (int i = 0; i < links; i++)
-                path.Springs.Add(new LinearSpring(path.Bodies[i], Vector2.Zero, path.Bodies[(i + 1) % path.Bodies.Count], Vector2.Zero, SpringConstant, DampingConstant));
+            {
+                Body body1 = path.Bodies[i], body2 = path.Bodies[(i + 1) % path.Bodies.Count];
+                path.Springs.Add(new LinearSpring(body1, Vector2.Zero, body2, Vector2.Zero, SpringConstant, DampingConstant));
+                Vector2 middle = (body1.Position + body2.Position) / 2, along = body2.Position - body1.Position;
+                Vector2 across = new Vector2(-along.Y, along.X) * (height / 2 / along.Length());
+                path.Joints.Add(new RevoluteJoint(body1, body2, middle + across));
+                path.Joints.Add(new RevoluteJoint(body1, body2, middle - across));
+            }
         }
 
         void AddToSimulator(PhysicsSimulator physicsSimulator, Path path)
         {
             foreach (Body body in path.Bodies) physicsSimulator.Add(body);
             foreach (Geom geom in path.Geoms) physicsSimulator.Add(geom);
+            foreach (Joint joint in path.Joints) physicsSimulator.Add(joint);
             foreach (Spring spring in path.Springs) physicsSimulator.Add(spring);
         }
     }

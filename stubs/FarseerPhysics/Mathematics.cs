@@ -21,6 +21,8 @@ namespace FarseerGames.FarseerPhysics.Mathematics
 
         public static float Distance(Vector2 a, Vector2 b) { return (a - b).Length(); }
 
+        internal static float Dot(Vector2 a, Vector2 b) { return a.X * b.X + a.Y * b.Y; }
+
         public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.X + b.X, a.Y + b.Y); }
         public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.X - b.X, a.Y - b.Y); }
         public static Vector2 operator -(Vector2 a) { return new Vector2(-a.X, -a.Y); }
@@ -40,6 +42,9 @@ namespace FarseerGames.FarseerPhysics.Mathematics
     {
         public static float Sin(float angle) { return (float)Math.Sin(angle); }
         public static float Cos(float angle) { return (float)Math.Cos(angle); }
+
+        /// <summary>The turning that b gives about a point a away from it: a.X * b.Y - a.Y * b.X.</summary>
+        internal static float Cross(Vector2 a, Vector2 b) { return a.X * b.Y - a.Y * b.X; }
 
         /// <summary>Turns a vector by the angle in radians.</summary>
         public static Vector2 Rotate(Vector2 v, float angle)
