@@ -41,6 +41,13 @@ namespace Construction
             // One 15 ms storyboard is the frame timer: its Completed handler runs a frame and
             // restarts it, so a slow frame delays the next rather than overlapping it.
             gameLoop.Duration = TimeSpan.FromMilliseconds(15);
+            // WPF holds a running storyboard's clock only through the properties it animates; with
+            // none, a garbage collection could drop the clock, Completed would never come and the
+            // game would freeze. Animating the page's opacity from 1 to 1 keeps the clock held.
+            DoubleAnimation keepClock = new DoubleAnimation(1, 1, gameLoop.Duration);
+            Storyboard.SetTarget(keepClock, this);
+            Storyboard.SetTargetProperty(keepClock, new PropertyPath(OpacityProperty));
+            gameLoop.Children.Add(keepClock);
             Resources.Add("gameloop", gameLoop);
 
             //load first level
@@ -343,6 +350,8 @@ namespace Construction
         private void btnMenu_MouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             splash.IsHitTestVisible = true;
+            // The level list fades out with the title shown again, so it is shut until it shows.
+            splash.pnlLevels.IsHitTestVisible = false;
 
             splash.DisplayBestTimes(engine);
 
@@ -379,6 +388,7 @@ namespace Construction
                 else
                 {
                     splash.IsHitTestVisible = true;
+                    splash.pnlLevels.IsHitTestVisible = false;
                     splash.DisplayBestTimes(engine);
                     splash.Start.Begin();
                 }
