@@ -122,6 +122,8 @@ namespace FarseerGames.FarseerPhysics.Collisions
     public class Geom
     {
         float minX, minY, maxX, maxY;
+        /// <summary>The world outline that the bounds were last worked out from.</summary>
+        Vertices outline;
 
         public Body Body { get; private set; }
         public Vertices LocalVertices { get; private set; }
@@ -161,7 +163,8 @@ namespace FarseerGames.FarseerPhysics.Collisions
         {
             minX = minY = float.MaxValue;
             maxX = maxY = float.MinValue;
-            foreach (Vector2 v in WorldVertices)
+            outline = WorldVertices;
+            foreach (Vector2 v in outline)
             {
                 minX = Math.Min(minX, v.X); maxX = Math.Max(maxX, v.X);
                 minY = Math.Min(minY, v.Y); maxY = Math.Max(maxY, v.Y);
@@ -191,13 +194,15 @@ namespace FarseerGames.FarseerPhysics.Collisions
             return inside;
         }
 
-        /// <summary>Each vertex of either outline that lies inside the other, with normals that point from this geom to the other.</summary>
+        /// <summary>
+        /// Each vertex of either outline, as UpdateBounds found them, that lies inside the other,
+        /// with normals that point from this geom to the other.
+        /// </summary>
         internal ContactList Collide(Geom other)
         {
             ContactList contacts = new ContactList();
-            Vertices mine = WorldVertices, theirs = other.WorldVertices;
-            AddContacts(contacts, mine, theirs, -1);
-            AddContacts(contacts, theirs, mine, 1);
+            AddContacts(contacts, outline, other.outline, -1);
+            AddContacts(contacts, other.outline, outline, 1);
             return contacts;
         }
 

@@ -255,8 +255,7 @@ namespace FarseerGames.FarseerPhysics.Dynamics
             Vector2 acceleration = (Force - LinearVelocity * LinearDragCoefficient) / Mass;
             if (!IgnoreGravity) acceleration += gravity;
             LinearVelocity += acceleration * dt;
-            if (MomentOfInertia > 0 && !float.IsInfinity(MomentOfInertia))
-                AngularVelocity += (Torque - AngularVelocity * RotationalDragCoefficient) / MomentOfInertia * dt;
+            AngularVelocity += (Torque - AngularVelocity * RotationalDragCoefficient) * InverseInertia * dt;
         }
     }
 
