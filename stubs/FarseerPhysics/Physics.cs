@@ -179,7 +179,12 @@ namespace FarseerGames.FarseerPhysics.Dynamics
 
         public void ApplyForce(Vector2 force) { Force += force; }
         public void ApplyTorque(float torque) { Torque += torque; }
-        public void ApplyImpulse(Vector2 impulse) { LinearVelocity += impulse / Mass; }
+        /// <summary>
+        /// Changes the speed by the impulse over the mass squared, not over the mass: Farseer 2.x
+        /// stored an impulse already divided by the mass and divided it again when it applied it,
+        /// and the game's figures (6E7 on the crane of mass 50) are set for that.
+        /// </summary>
+        public void ApplyImpulse(Vector2 impulse) { LinearVelocity += impulse / (Mass * Mass); }
 
         /// <summary>A force at a point in the world, which also turns the body.</summary>
         public void ApplyForceAtWorldPoint(Vector2 force, Vector2 point)
