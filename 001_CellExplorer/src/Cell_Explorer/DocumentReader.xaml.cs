@@ -86,8 +86,18 @@ namespace Cell_Explorer
         /// </summary>
         private void _rtfBGLoader_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // The completion handler runs on the thread that started the worker, where the
-            // FlowDocument is filled; the stream is closed only after Load has read it.
+            // A file that could not be opened leaves nothing to show, so the unseen reader is
+            // removed from its scatter view.
+            if (e.Error != null)
+            {
+                da_Completed(sender, e);
+                return;
+            }
+
+            // The completion handler runs on the thread that started the worker and owns the
+            // FlowDocument, so the range is made and filled here; the stream is closed only
+            // after Load has read it.
+            range = new TextRange(RTFContent.ContentStart, RTFContent.ContentEnd);
             range.Load(rtfStream, DataFormats.Rtf);
             rtfStream.Close();
             _loadedRTF = true;
@@ -96,14 +106,13 @@ namespace Cell_Explorer
         }
 
         /// <summary>
-        /// Open the RTF file and prepare the range of the flowdocument it will be loaded into
+        /// Open the RTF file that will be loaded into the flowdocument
         /// </summary>
         private void _rtfBGLoader_DoWork(object sender, DoWorkEventArgs e)
         {
             // The path is the argument given to RunWorkerAsync; FileMode.Open throws if the file
-            // does not exist.
-            rtfStream = new FileStream((string)e.Argument, FileMode.Open);
-            range = new TextRange(RTFContent.ContentStart, RTFContent.ContentEnd);
+            // does not exist. It is opened for reading only, so read-only files load too.
+            rtfStream = new FileStream((string)e.Argument, FileMode.Open, FileAccess.Read);
         }
 
         /// <summary>

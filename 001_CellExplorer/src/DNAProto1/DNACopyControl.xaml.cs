@@ -612,13 +612,13 @@ namespace DNAProto1 {
             foreach (Geom geom in this.PolyPeptideChain.Geoms)
             {
                 // Polypeptide links get a sprite only as nodes are added, so the lookup is
-                // guarded.
+                // guarded; every link's geom leaves the simulator.
                 if (this.GeomGraphics.ContainsKey(geom))
                 {
                     Sprite sprite = GeomGraphics[geom];
                     this.PhysicsCanvas.Children.Remove(sprite);
-                    this.PhysicsController.Physics.Remove(geom);
                 }
+                this.PhysicsController.Physics.Remove(geom);
             }
 
             foreach (Body body in this.PolyPeptideChain.Bodies)
