@@ -28,8 +28,8 @@ namespace Construction.Levels
             //Add lots of floors
             Floor floor;
             floor = new Floor(engine);
-            // Two floors moved 1260 apart on each side of their default spot, which makes a wider
-            // ground with no gap if each floor is 1260 wide.
+            // Two floors moved 1260 to each side of their default spot, which makes a wider
+            // ground with no gap as each floor is 2520 wide and they meet there.
             floor.Body.Position = new Vector2(floor.Body.Position.X - 1260, floor.Body.Position.Y);
             floor = new Floor(engine);
             floor.Body.Position = new Vector2(floor.Body.Position.X + 1260, floor.Body.Position.Y);

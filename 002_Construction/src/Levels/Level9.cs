@@ -62,8 +62,8 @@ namespace Construction.Levels
         public void Start(GameEngine engine)
         {
             Floor f = new Floor(engine);
-            // Two floors shifted 1200 units left and right of centre, which leaves a gap in the
-            // middle.
+            // Two floors shifted 1200 units left and right of centre; each is 2520 wide, so they
+            // overlap by 120 in the middle.
             f.Body.Position = new Vector2(f.Body.Position.X - 1200, f.Body.Position.Y);
             f = new Floor(engine);
             f.Body.Position = new Vector2(f.Body.Position.X + 1200, f.Body.Position.Y);
