@@ -388,7 +388,7 @@ namespace DNAProto1 {
 
                 PhysicsCanvas.Children.Add(sprite);
 
-                MovableStrand.Geoms[CopyIndex].CollidesWith = CollisionCategory.Cat31 | CollisionCategory.Cat30 | CollisionCategory.Cat29 | CollisionCategory.Cat28 | CollisionCategory.Cat27 | CollisionCategory.Cat26 | CollisionCategory.Cat25 | CollisionCategory.Cat24 | CollisionCategory.Cat23 | CollisionCategory.Cat22 | CollisionCategory.Cat21 | CollisionCategory.Cat20 | CollisionCategory.Cat19 | CollisionCategory.Cat18 | CollisionCategory.Cat17 | CollisionCategory.Cat16 | CollisionCategory.Cat15 | CollisionCategory.Cat14 | CollisionCategory.Cat13 | CollisionCategory.Cat12 | CollisionCategory.Cat11 | CollisionCategory.Cat10 | CollisionCategory.Cat9 | CollisionCategory.Cat8 | CollisionCategory.Cat7 | CollisionCategory.Cat5 | CollisionCategory.Cat2 | CollisionCategory.Cat1;
+                MovableStrand.Geoms[CopyIndex].CollidesWith = CollisionCategory.All & ~(CollisionCategory.Cat3 | CollisionCategory.Cat4 | CollisionCategory.Cat6);
 
                 CopyIndex--;
 
@@ -1032,7 +1032,7 @@ namespace DNAProto1 {
                 DNATypeGraphic graphic = sprite.Content as DNATypeGraphic;
 
                 MovableStrand.Geoms[i].CollisionEnabled = false;
-                MovableStrand.Geoms[i].CollidesWith = CollisionCategory.Cat31 | CollisionCategory.Cat30 | CollisionCategory.Cat29 | CollisionCategory.Cat28 | CollisionCategory.Cat27 | CollisionCategory.Cat26 | CollisionCategory.Cat25 | CollisionCategory.Cat24 | CollisionCategory.Cat23 | CollisionCategory.Cat22 | CollisionCategory.Cat21 | CollisionCategory.Cat20 | CollisionCategory.Cat19 | CollisionCategory.Cat18 | CollisionCategory.Cat17 | CollisionCategory.Cat16 | CollisionCategory.Cat15 | CollisionCategory.Cat14 | CollisionCategory.Cat13 | CollisionCategory.Cat12 | CollisionCategory.Cat11 | CollisionCategory.Cat10 | CollisionCategory.Cat9 | CollisionCategory.Cat8 | CollisionCategory.Cat7 | CollisionCategory.Cat6 | CollisionCategory.Cat5 | CollisionCategory.Cat2 | CollisionCategory.Cat1;
+                MovableStrand.Geoms[i].CollidesWith = CollisionCategory.All & ~(CollisionCategory.Cat3 | CollisionCategory.Cat4);
                 MovableStrand.Geoms[i].CollisionCategories = CollisionCategory.Cat2;
 
 
@@ -1119,7 +1119,7 @@ namespace DNAProto1 {
                 geom_new.CollisionCategories = CollisionCategory.Cat3;
 
                 geom_outer.CollidesWith = CollisionCategory.All;
-                geom_inner.CollidesWith = CollisionCategory.Cat31 | CollisionCategory.Cat30 | CollisionCategory.Cat29 | CollisionCategory.Cat28 | CollisionCategory.Cat27 | CollisionCategory.Cat26 | CollisionCategory.Cat25 | CollisionCategory.Cat24 | CollisionCategory.Cat23 | CollisionCategory.Cat22 | CollisionCategory.Cat21 | CollisionCategory.Cat20 | CollisionCategory.Cat19 | CollisionCategory.Cat18 | CollisionCategory.Cat17 | CollisionCategory.Cat16 | CollisionCategory.Cat15 | CollisionCategory.Cat14 | CollisionCategory.Cat13 | CollisionCategory.Cat12 | CollisionCategory.Cat11 | CollisionCategory.Cat10 | CollisionCategory.Cat9 | CollisionCategory.Cat8 | CollisionCategory.Cat7 | CollisionCategory.Cat6 | CollisionCategory.Cat5 | CollisionCategory.Cat2 | CollisionCategory.Cat1;
+                geom_inner.CollidesWith = CollisionCategory.All & ~(CollisionCategory.Cat3 | CollisionCategory.Cat4);
                 // New-strand links are Cat3 and collide with nothing. Their sprites stay off the
                 // canvas until PairDNA adds them three at a time.
                 geom_new.CollidesWith = CollisionCategory.None;
@@ -1746,7 +1746,7 @@ namespace DNAProto1 {
                 geom_inner.CollisionCategories = CollisionCategory.Cat2;
 
                 geom_outer.CollidesWith = CollisionCategory.All;
-                geom_inner.CollidesWith = CollisionCategory.Cat31 | CollisionCategory.Cat30 | CollisionCategory.Cat29 | CollisionCategory.Cat28 | CollisionCategory.Cat27 | CollisionCategory.Cat26 | CollisionCategory.Cat25 | CollisionCategory.Cat24 | CollisionCategory.Cat23 | CollisionCategory.Cat22 | CollisionCategory.Cat21 | CollisionCategory.Cat20 | CollisionCategory.Cat19 | CollisionCategory.Cat18 | CollisionCategory.Cat17 | CollisionCategory.Cat16 | CollisionCategory.Cat15 | CollisionCategory.Cat14 | CollisionCategory.Cat13 | CollisionCategory.Cat12 | CollisionCategory.Cat11 | CollisionCategory.Cat10 | CollisionCategory.Cat9 | CollisionCategory.Cat8 | CollisionCategory.Cat7 | CollisionCategory.Cat6 | CollisionCategory.Cat5 | CollisionCategory.Cat2 | CollisionCategory.Cat1;
+                geom_inner.CollidesWith = CollisionCategory.All & ~(CollisionCategory.Cat3 | CollisionCategory.Cat4);
 
                 DNAPair.DNABaseType pairType = (DNAPair.DNABaseType)random.Next(4);
                 DNAPair.DNABaseType otherPairType = (int)pairType + 2 > 3 ? (DNAPair.DNABaseType)((int)pairType - 2) : (DNAPair.DNABaseType)((int)pairType + 2);
