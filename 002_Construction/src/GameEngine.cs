@@ -132,8 +132,7 @@ namespace Construction
                 string[] Dictlist = data.Split('#');
                 foreach (string StrPair in Dictlist)
                 {
-                    string oneData = StrPair;
-                    string[] pair = oneData.Split('|');
+                    string[] pair = StrPair.Split('|');
                     if (pair.Length > 1)
                     {
                         // Add throws on a duplicate key, so calling this twice without clearing

@@ -109,7 +109,6 @@ namespace DNAProto1 {
         public Stack<String> polyPeptideStack = new Stack<String>();
 
         int PolyPeptideChainIndex = 0;
-        private Random randMan = new Random();
 
         /// <summary>
         /// Carries both modes because the setter raises the event before storing the new one.
@@ -370,7 +369,7 @@ namespace DNAProto1 {
             {
                 float x = MovableStrand.Bodies[17 - i].Position.X;
                 float y = MovableStrand.Bodies[17 - i].Position.Y - 36f;
-                DNANewStrand.Bodies[17 - i].Position =  new Vector2((float)x,(float)y);
+                DNANewStrand.Bodies[17 - i].Position =  new Vector2(x,y);
 
                 DNAPair pair = new DNAPair(this.PhysicsController.Physics, MovableStrand.Geoms[17 - i], DNANewStrand.Geoms[17 - i], DNAPair.DNABaseType.A, DNAPair.DNABaseType.T);
                 DNAPairs.Add(pair);
@@ -813,7 +812,7 @@ namespace DNAProto1 {
             Body body2;
             Geom geom2;
 
-            float radius = (float)(Math.Min(width, height) - 10.0f) / 2.0f;
+            float radius = (Math.Min(width, height) - 10.0f) / 2.0f;
             Vertices myDecompositionCircle = CircleBounds.CreateConcaveSemiCircle(radius,64);
 
             body1 = BodyFactory.Instance.CreatePolygonBody(this.PhysicsController.Physics, myDecompositionCircle, 1);
@@ -1514,8 +1513,6 @@ namespace DNAProto1 {
             if (!GeomGraphics.Keys.Contains(geom))
             {
                 geom.Tag = "PolyChain";
-
-                int randy = randMan.Next(1, 7);
 
                 Image myImage = new Image();
                 // Pops one image path per node, so the stack must hold an entry for each node

@@ -161,18 +161,18 @@ namespace Construction.Objects
             if (HeldBody != null)
             {
                 LineSpring1.Visibility = Visibility.Visible;
-                LineSpring1.X1 = (double)Body.Position.X;
+                LineSpring1.X1 = Body.Position.X;
                 // The offset of 30 must match the spring anchor set in Link, or the drawn rope and
                 // the physics pull would not line up.
-                LineSpring1.Y1 = (double)(Body.Position.Y + 30f);
+                LineSpring1.Y1 = Body.Position.Y + 30f;
                 // Local anchor points are mapped to world space every frame, so the rope follows
                 // the load as it swings and rotates.
                 LineSpring1.X2 = HeldBody.GetWorldPosition(new Vector2(HeldBodyLocalPosition.X, HeldBodyLocalPosition.Y)).X;
                 LineSpring1.Y2 = HeldBody.GetWorldPosition(new Vector2(HeldBodyLocalPosition.X, HeldBodyLocalPosition.Y)).Y;
 
                 LineSpring2.Visibility = Visibility.Visible;
-                LineSpring2.X1 = (double)Body.Position.X;
-                LineSpring2.Y1 = (double)(Body.Position.Y + 30f);
+                LineSpring2.X1 = Body.Position.X;
+                LineSpring2.Y1 = Body.Position.Y + 30f;
                 LineSpring2.X2 = HeldBody.GetWorldPosition(new Vector2(-HeldBodyLocalPosition.X, HeldBodyLocalPosition.Y)).X;
                 LineSpring2.Y2 = HeldBody.GetWorldPosition(new Vector2(-HeldBodyLocalPosition.X, HeldBodyLocalPosition.Y)).Y;
             }

@@ -28,7 +28,7 @@ namespace Construction.Visuals.UI
                 pnlLevels.Children.Add(n);
 
                 TextBlock s = new TextBlock();
-                s.Foreground = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromArgb(255, 255, 255, 255));
+                s.Foreground = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Colors.White);
                 s.Margin = new Thickness(4, 2, 4, 2);
                 s.TextAlignment = TextAlignment.Center;
                 Grid.SetRow(s, i + 1);
@@ -56,7 +56,7 @@ namespace Construction.Visuals.UI
         /// </summary>
         public void DisplayBestTimes(GameEngine engine)
         {
-            System.Boolean firstLevelUnbeaten = true;
+            bool firstLevelUnbeaten = true;
             for (int i = 1; i <= Splash.MaxLevels; i++)
             {
                 foreach (UIElement u in pnlLevels.Children)
