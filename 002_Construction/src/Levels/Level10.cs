@@ -62,11 +62,11 @@ namespace Construction.Levels
         /// </summary>
         public bool IsComplete(GameEngine engine)
         {
-            int fMet = 0;
+            int fulfilled = 0;
             for (int g = 0; g < Goals.Count; g++)
-                if (Goals[g].IsGoalFulfilled(engine)) fMet++;
+                if (Goals[g].IsGoalFulfilled(engine)) fulfilled++;
             
-            if (fMet == Goals.Count) return true;
+            if (fulfilled == Goals.Count) return true;
 
             return false;
         }
