@@ -54,8 +54,8 @@ namespace Construction.Objects
             //Add ourself to the update list
             engine.Entities.Add(this);
 
-            // Gives the floor its own collision category; the group value sets which groups it
-            // ignores, so change it together with the other objects that use Cat10.
+            // Gives the floor its own collision category. Every floor shares this non-zero
+            // collision group, so floors laid side by side never collide with each other.
             Geom.CollisionCategories = CollisionCategory.Cat10;            
             Geom.CollisionGroup = 0x7ffffdff;   
         }
