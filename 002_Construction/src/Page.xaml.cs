@@ -387,10 +387,7 @@ namespace Construction
                 }
                 else
                 {
-                    splash.IsHitTestVisible = true;
-                    splash.pnlLevels.IsHitTestVisible = false;
-                    splash.DisplayBestTimes(engine);
-                    splash.Start.Begin();
+                    btnMenu_MouseLeftButtonDown(this, null);
                 }
             });
 
